@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Remoting;
-using System.Security.Policy;
 
 namespace syviLia.remoteInterfaces
 {
