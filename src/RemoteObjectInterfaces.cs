@@ -70,11 +70,8 @@ namespace syviLia.remoteInterfaces
         /// </summary>
         public String getTrack()
         {
-            do
-            {
-                // The loop body runs once, so this is a single wait with no timeout.
-                mediaResetEvent.WaitOne();
-            } while (false);
+            // A single wait with no timeout.
+            mediaResetEvent.WaitOne();
             return track;
         }
     }
